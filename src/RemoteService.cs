@@ -10,7 +10,7 @@ namespace CommonService
 {
     public class RemoteService
     {
-        private static readonly string BaseUrl = "https://api.evrazo.com/v1/";
+        private static readonly string BaseUrl = Environment.GetEnvironmentVariable("REMOTE_SERVICE_URL") ?? "https://api.evrazo.com/v1/";
 
         #region API Call
 
