@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using CommonService;
 using CommonUtility;
 using Microsoft.AspNetCore.Builder;
 using RemoteApi;

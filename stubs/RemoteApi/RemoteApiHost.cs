@@ -46,6 +46,11 @@ namespace RemoteApi
                 return accounts.FirstOrDefault(a => a.ApiKey == key);
             }
 
+            List<Account> OwnedBy(string email)
+            {
+                return accounts.Where(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase)).ToList();
+            }
+
             app.MapPost("/v1/new_registration", (HttpRequest request) =>
             {
                 var form = request.Form;
@@ -67,7 +72,7 @@ namespace RemoteApi
                 string email = request.Form["request_user"];
                 lock (accounts)
                 {
-                    var owned = accounts.Where(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase)).ToList();
+                    var owned = OwnedBy(email);
                     if (owned.Count == 0 || string.IsNullOrEmpty(request.Form["request_pass"]))
                     {
                         return Results.Unauthorized();
@@ -88,7 +93,7 @@ namespace RemoteApi
                 string email = request.Form["request_user"];
                 lock (accounts)
                 {
-                    if (!accounts.Any(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase)))
+                    if (OwnedBy(email).Count == 0)
                     {
                         return Results.NotFound();
                     }
