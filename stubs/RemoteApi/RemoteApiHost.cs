@@ -83,7 +83,7 @@ namespace RemoteApi
                         ContactApiKey = a.ApiKey,
                         LoginUrl = $"{request.Scheme}://{request.Host}/login/{a.AccountId}",
                         IsActive = confirmed.Contains(email)
-                    });
+                    }).ToList();
                     return Results.Json(new Dictionary<string, object> { [email] = list });
                 }
             });
