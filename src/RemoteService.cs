@@ -4,6 +4,7 @@ using System.Net;
 using System.Text;
 using CommonUtility;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System.Collections.Specialized;
 
 namespace CommonService
@@ -72,8 +73,11 @@ namespace CommonService
             nameValueCollection.Add("request_product", vender.ToString());
             
             string json = PerformPostOperion("user_lookup", nameValueCollection);
-            //Since AccountDetail in not list it not parsing correctly - so replacing the email by accountInfo to get proper result
-            AccountDetail accountDetail = ParseContent<AccountDetail>(json.Replace(emailAddress, "accountInfo"));
+            //Since AccountDetail in not list it not parsing correctly - so renaming the email key (in the server's letter case) to accountInfo to get proper result
+            JObject reply = ParseContent<JObject>(json);
+            JProperty emailKey = reply?.Property(emailAddress, StringComparison.OrdinalIgnoreCase);
+            emailKey?.Replace(new JProperty("accountInfo", emailKey.Value));
+            AccountDetail accountDetail = reply?.ToObject<AccountDetail>();
             return accountDetail;
         }
 

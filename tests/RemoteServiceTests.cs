@@ -62,6 +62,8 @@ namespace CommonService.Tests
             NewAccount account = Register("login@example.org");
 
             Assert.Equal(account.APIKey, LoginSingle("login@example.org").ContactAPIKey);
+            NewAccount mixedCase = Register("Login.Case@Example.org");
+            Assert.Equal(mixedCase.APIKey, LoginSingle("login.case@example.org").ContactAPIKey);
             Assert.Throws<WebException>(() => RemoteService.Login("nobody@example.org", "secret", PluginVender.Outlook));
         }
 

@@ -84,7 +84,7 @@ namespace RemoteApi
                         LoginUrl = $"{request.Scheme}://{request.Host}/login/{a.AccountId}",
                         IsActive = confirmed.Contains(email)
                     }).ToList();
-                    return Results.Json(new Dictionary<string, object> { [email] = list });
+                    return Results.Json(new Dictionary<string, object> { [owned[0].Email] = list });
                 }
             });
 
