@@ -41,18 +41,13 @@ namespace CommonService
                 {
                     stream.Write(data, 0, data.Length);
                 }
-                var response = (HttpWebResponse)Http.GetResponse();
-
-                return response;
+                return (HttpWebResponse)Http.GetResponse();
             }
             catch (WebException err)
             {
                 // Response is null for DNS, connection or timeout failures, so callers can get
                 // null here too.
-                var res = err.Response;
-                var httpResponse = (HttpWebResponse)res;
-
-                return httpResponse;
+                return (HttpWebResponse)err.Response;
             }
             catch (Exception)
             {
@@ -77,8 +72,7 @@ namespace CommonService
             JObject reply = ParseContent<JObject>(json);
             JProperty emailKey = reply?.Property(emailAddress, StringComparison.OrdinalIgnoreCase);
             emailKey?.Replace(new JProperty("accountInfo", emailKey.Value));
-            AccountDetail accountDetail = reply?.ToObject<AccountDetail>();
-            return accountDetail;
+            return reply?.ToObject<AccountDetail>();
         }
 
         /// <summary>
@@ -112,7 +106,7 @@ namespace CommonService
         public static void ForgetPassword(string emailAddress) 
         {
             AppLogger.Info("Sending Email for Forget Password to " + emailAddress);
-            string result = ConfirmEmail(emailAddress);
+            ConfirmEmail(emailAddress);
         }
 
         /// <summary>
